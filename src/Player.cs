@@ -91,6 +91,8 @@ public class Player : MonoBehaviour
         // This check ignores collision, so a player who is stumbling or jumping still gets ranked.
         if (other.gameObject.CompareTag("Rank Decider"))
         {
+            // A pending restart is dropped so it can't undo the finish.
+            StopAllCoroutines();
             if (GameManager.instance.rank == 0)
             {
                 PlayerWin();

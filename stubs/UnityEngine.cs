@@ -124,7 +124,8 @@ namespace UnityEngine
     {
         internal bool started;
 
-        public void StartCoroutine(IEnumerator routine) => Engine.Resume(routine);
+        public void StartCoroutine(IEnumerator routine) => Engine.Resume(routine, this);
+        public void StopAllCoroutines() => Engine.waiting.RemoveAll(w => w.owner == this);
     }
 
     public class WaitForSeconds
@@ -181,7 +182,7 @@ namespace UnityEngine
     {
         public const float frameTime = 0.02f;
         public static readonly List<GameObject> objects = new();
-        internal static readonly List<(IEnumerator routine, float at)> waiting = new();
+        internal static readonly List<(IEnumerator routine, float at, MonoBehaviour owner)> waiting = new();
         static int frame;
 
         static float time => frame * frameTime;
@@ -197,9 +198,9 @@ namespace UnityEngine
         }
 
         // Runs a routine up to its next yield; a WaitForSeconds puts it off by that much game time.
-        internal static void Resume(IEnumerator routine)
+        internal static void Resume(IEnumerator routine, MonoBehaviour owner)
         {
-            if (routine.MoveNext()) waiting.Add((routine, time + ((routine.Current as WaitForSeconds)?.seconds ?? 0)));
+            if (routine.MoveNext()) waiting.Add((routine, time + ((routine.Current as WaitForSeconds)?.seconds ?? 0), owner));
         }
 
         // One frame: Start for behaviours not yet started, Update, then the coroutines that are due.
@@ -212,10 +213,10 @@ namespace UnityEngine
                 Call(behaviour, "Start");
             }
             foreach (var behaviour in Behaviours()) Call(behaviour, "Update");
-            bool due((IEnumerator routine, float at) w) => w.at <= time + 0.001f;
+            bool due((IEnumerator routine, float at, MonoBehaviour owner) w) => w.at <= time + 0.001f;
             var resumed = waiting.FindAll(due);
             waiting.RemoveAll(due);
-            foreach (var w in resumed) Resume(w.routine);
+            foreach (var w in resumed) Resume(w.routine, w.owner);
             Input.down = Input.up = false;
         }
     }

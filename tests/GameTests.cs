@@ -143,6 +143,7 @@ public class GameTests
         Ordered(output, "Player = 7", "Player = 5", "GeneralPanel SetActive False", "PopParticles1 SetActive True", "PopParticles2 SetActive True",
             "PlayOneShot LevelCompleteSound", "z ", "LevelCompletePanel SetActive True");
         Assert.DoesNotContain("AdShowRequest", output);
+        Assert.DoesNotContain("Player = 0", output);
     }
 
     [Fact]
