@@ -62,8 +62,7 @@ public static class Program
                 Find("Player").SendMessage("OnTriggerEnter", other);
                 break;
             default:
-                var method = words[1];
-                Find(words[0]).SendMessage(method, words.Length > 2 ? int.Parse(words[2]) : null);
+                Find(words[0]).SendMessage(words[1], words.Length > 2 ? int.Parse(words[2]) : null);
                 break;
         }
         Engine.Frame();
